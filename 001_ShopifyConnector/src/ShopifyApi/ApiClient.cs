@@ -47,14 +47,15 @@ namespace ShopifyConnector.ShopifyApi
         }
 
         /// <summary>
-        /// Any exception, including network or auth failures, and a null shop both report false.
+        /// Any exception, including network or auth failures, and a missing shop both report false.
         /// </summary>
         public bool TesteAuth()
         {
             try
             {
                 var res = ShopResource.Get();
-                if (res == null) return false;
+                // A 401 answer carries only "errors", so its shop stays null.
+                if (res?.shop == null) return false;
                 return true;
             }
             catch

@@ -51,4 +51,33 @@ namespace ShopifyConnector.ShopifyApi
             return resolver.ResolveContract(objectType) is JsonObjectContract;
         }
     }
+
+    /// <summary>
+    /// Reads an object normally. An array found where an object is expected, as Shopify sends
+    /// "[]" for an empty object, is skipped and leaves the existing value.
+    /// </summary>
+    public abstract class IgnoreUnexpectedArraysConverterBase : JsonConverter
+    {
+        public override bool CanWrite => false;
+
+        public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
+        {
+            if (reader.TokenType == JsonToken.StartArray)
+            {
+                reader.Skip();
+                return existingValue;
+            }
+            if (reader.TokenType != JsonToken.StartObject)
+                return JToken.Load(reader).ToObject(objectType);
+
+            var value = existingValue ?? serializer.ContractResolver.ResolveContract(objectType).DefaultCreator();
+            serializer.Populate(reader, value);
+            return value;
+        }
+
+        public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
+        {
+            throw new NotSupportedException();
+        }
+    }
 }

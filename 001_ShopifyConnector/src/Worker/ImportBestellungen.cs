@@ -126,7 +126,7 @@ namespace ShopifyConnector.Worker
 						LogMsg = "";
 
 						// Marktplatz aus Datenbank besorgen
-						Marktplatz marktplatz = Tools.ShopConnectorMarktplatz();
+						Marktplatz marktplatz = SCTools.Tools.ShopConnectorMarktplatz();
 
 						//
 						//	Tabellennamen-Auflösung für den Marktplatz setzen.

@@ -3,7 +3,6 @@ using Newtonsoft.Json.Serialization;
 using RestSharp;
 using ShopifyConnector.ShopifyApi.Models;
 using ShopifyConnector.ShopifyApi.Models.Order;
-using ShopifyConnector.ShopifyApi.RestSharpExtensions;
 using System;
 using System.IO;
 using System.Collections.Generic;

@@ -263,7 +263,7 @@ namespace brideTor.Models.Std
             // current culture: Gewicht 1.5 gives "1.5|" under an English culture and "1,5|" under
             // German. Steuersatz is the rate valid now, so the checksum changes when a new rate
             // takes effect even if no article field changed.
-            return Tools.CreateMD5(
+            return brideTor.Tools.CreateMD5(
                 this.HauptlieferantId.ToString() + "|" +
                 this.MarkeId.ToString() + "|" +
                 this.Artikelnummer + "|" +
@@ -331,7 +331,7 @@ namespace brideTor.Models.Std
                 // rest comes first. The current time is taken from the database, not from this
                 // machine. Example: given rates valid from last year and from next month, only
                 // last year's qualifies.
-                IEnumerable<Steuersatz> liste = this.DBConnection.GetList<Steuersatz>("where kennung = @kennung AND gueltig_ab <= fenvitec.utc_now() ORDER BY gueltig_ab DESC", new { kennung = steuersatzKennung});
+                IEnumerable<Steuersatz> liste = this.DBConnection.GetList<Steuersatz>("where kennung = @kennung AND gueltig_ab <= y42.utc_now() ORDER BY gueltig_ab DESC", new { kennung = steuersatzKennung});
 
                 // All past rates for this key are loaded, but only the first is used.
                 Steuersatz steuersatz = liste.FirstOrDefault();

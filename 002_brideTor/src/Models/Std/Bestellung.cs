@@ -55,9 +55,9 @@ namespace brideTor.Models.Std
         public string MarktplatzBestellnummer { get => marktplatzBestellnummer; set => marktplatzBestellnummer = StringExtensions.MaxStr(value, 100); }
         private string marktplatzBestellnummer;
 
-        [Column("zaltetix_bestellnummer")]
-        public string ZaltetixBestellnummer { get => zaltetixBestellnummer ; set => zaltetixBestellnummer = StringExtensions.MaxStr(value, 100); }
-        private string zaltetixBestellnummer ;
+        [Column("yanis42_bestellnummer")]
+        public string Yanis42Bestellnummer { get => yanis42Bestellnummer ; set => yanis42Bestellnummer = StringExtensions.MaxStr(value, 100); }
+        private string yanis42Bestellnummer ;
 
         /// <summary>
         /// Both address ids are optional and refer to Adresse rows.

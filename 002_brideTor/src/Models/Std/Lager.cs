@@ -82,7 +82,7 @@ namespace brideTor.Models.Std
             // Fields are joined with "|" before hashing. A null Bemerkung or Script joins as empty
             // text, so null and "" give the same checksum. Name "A", Bemerkung null, HatAutomatik
             // 0 and Script "x" hash "A||0|x".
-            return Tools.CreateMD5(this.Name + "|"
+            return brideTor.Tools.CreateMD5(this.Name + "|"
                                        + this.Bemerkung + "|"
                                        + this.HatAutomatik.ToString() + "|"
                                        + this.Script);

@@ -176,7 +176,7 @@ namespace brideTor.Models.Std
             // CheckConnector do not, so renaming a slot leaves the checksum unchanged. Order
             // matters: swapping PreislisteId 3 and Preisliste2Id 7 turns "|3|7|" into "|7|3|" and
             // changes the hash. A null Name, Bemerkung or ScriptKategorien joins as empty text.
-            return Tools.CreateMD5(this.Name + "|"
+            return brideTor.Tools.CreateMD5(this.Name + "|"
                                        + this.Bemerkung + "|"
                                        + this.PreislisteId.ToString() + "|"
                                        + this.Preisliste2Id.ToString() + "|"

@@ -40,16 +40,16 @@ namespace brideTor.Models.Std
         public Int64 IdMarktplatz { get; set; }
 
 
-        [Column("zaltetix_typ")]
-        public string ZaltetixTyp { get => typ;  set => typ = value.MaxStr(20); }
+        [Column("yanis42_typ")]
+        public string Yanis42Typ { get => typ;  set => typ = value.MaxStr(20); }
 
 
-        [Column("zaltetix_id")]
-        public Int64 ZaltetixId { get; set; }
+        [Column("yanis42_id")]
+        public Int64 Yanis42Id { get; set; }
 
 
-        [Column("zaltetix_stand")]
-        public DateTime? ZaltetixStand { get; set; }
+        [Column("yanis42_stand")]
+        public DateTime? Yanis42Stand { get; set; }
 
 
         [Column("marktplatz_id")]

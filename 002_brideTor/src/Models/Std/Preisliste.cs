@@ -77,7 +77,7 @@ namespace brideTor.Models.Std
             // The hash covers Name, Bemerkung, HatAutomatik, Script and IstBrutto in this order.
             // With the defaults, a list named "P" with a null Bemerkung hashes "P||0|preis =
             // null;\nreferenzPreis = null;|1".
-            return Tools.CreateMD5(this.Name + "|"
+            return brideTor.Tools.CreateMD5(this.Name + "|"
                                        + this.Bemerkung + "|"
                                        + this.HatAutomatik.ToString() + "|"
                                        + this.Script + "|"

@@ -1,0 +1,11 @@
+namespace ShopifyConnector.ShopifyApi.Resources.Product
+{
+    public class Product : BaseResource<Models.Product.Product>
+    {
+        public Product(ApiClient client)
+            : base(client)
+        {
+            this.resourceUrl = "products";
+        }
+    }
+}

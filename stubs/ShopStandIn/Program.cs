@@ -1,0 +1,1 @@
+namespace ShopStandIn { class Program { static void Main() {} } }
