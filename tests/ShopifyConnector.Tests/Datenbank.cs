@@ -20,6 +20,7 @@ namespace ShopifyConnector.Tests
                     for t in select tablename from pg_tables where schemaname = 'mpm' and tablename like 'marktplaetze_matching_%' loop
                         execute format('drop table mpm.%I', t.tablename);
                     end loop; end $$;
+                  delete from y42.gruppen where sys_key not in ('ad', 'be', 'ba', 'bn');
                   truncate y42.optionen, y42.tempdaten, y42.benutzer, y42.benutzer_gruppen_r, y42.computer, y42.module, y42.lizenzen,
                     y42.nachrichten, std.marktplaetze, std.lager, std.preislisten, std.marken, std.steuersaetze, std.artikel,
                     std.adressen, std.bestellungen, std.bestellpositionen restart identity");
