@@ -41,7 +41,7 @@ namespace CSScriptLibrary
                     CompilerResults ergebnis = provider.CompileAssemblyFromSource(parameter, code);
                     if (ergebnis.Errors.HasErrors)
                     {
-                        var ex = new csscript.CompilerException("Das Skript enthält Fehler.");
+                        var ex = new csscript.CompilerException(string.Join("\n", ergebnis.Errors.Cast<CompilerError>().Where(e => !e.IsWarning)));
                         ex.Data["Errors"] = ergebnis.Errors;
                         throw ex;
                     }
