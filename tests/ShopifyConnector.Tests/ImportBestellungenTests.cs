@@ -14,7 +14,7 @@ namespace ShopifyConnector.Tests
     {
         private static object Adresse(string stadt) => new { first_name = "Erika", last_name = "Mustermann", address1 = "Hauptstr. 1", zip = "10115", city = stadt, country = "Germany", country_code = "DE" };
 
-        private static object Bestellung(long id, int nummer, string stadtLieferung, params object[] positionen) => new
+        private static object Bestellung(long id, int nummer, string stadtLieferung, object kunde, params object[] positionen) => new
         {
             id,
             name = "#" + nummer,
@@ -25,7 +25,7 @@ namespace ShopifyConnector.Tests
             currency = "EUR",
             payment_gateway_names = new[] { "paypal" },
             total_shipping_price_set = new { shop_money = new { amount = "4.90", currency_code = "EUR" } },
-            customer = new { id = 777, email = "erika@example.de" },
+            customer = kunde,
             billing_address = Adresse("Berlin"),
             shipping_address = Adresse(stadtLieferung),
             line_items = positionen,
@@ -44,7 +44,9 @@ namespace ShopifyConnector.Tests
             var tassen = new { name = "Tasse", product_id = 9001, quantity = 2, price = "19.90" };
             var tasse = new { name = "Tasse", product_id = 9001, quantity = 1, price = "19.90" };
             var teller = new { name = "Teller", product_id = 9002, quantity = 1, price = "9.50" };
-            using (var shop = new ShopStandIn(new[] { Bestellung(4500000001, 1001, "Berlin", tassen), Bestellung(4500000002, 1002, "Hamburg", tasse, teller) }))
+            using (var shop = new ShopStandIn(new[] { Bestellung(4500000001, 1001, "Berlin", new { id = 777, email = "erika@example.de" }, tassen),
+                // Shopify may send an empty array where an object is expected: it reads as no customer.
+                Bestellung(4500000002, 1002, "Hamburg", new object[0], tasse, teller) }))
             {
                 Settings.ShopURL = shop.Url;
                 Settings.ClientId = ShopStandIn.ClientId;
@@ -67,6 +69,7 @@ namespace ShopifyConnector.Tests
                         and marktplatz_id_kunde = '777' and id_lieferadresse is null", mp.Id, "SW" + mp.Id + "-1001"));
                     Assert.Equal("Hamburg", Wert("select a.stadt from std.bestellungen b, std.adressen a where a.id = b.id_lieferadresse and b.marktplatz_bestellnummer = '#1002'"));
                     Assert.Equal("Berlin", Wert("select a.stadt from std.bestellungen b, std.adressen a where a.id = b.id_rechnungsadresse and b.marktplatz_bestellnummer = '#1002'"));
+                    Assert.Equal(1, Anzahl("select count(*) from std.bestellungen where marktplatz_bestellnummer = '#1002' and marktplatz_id_kunde is null"));
 
                     string positionen = @"select count(*) from std.bestellpositionen p, std.bestellungen b where p.id_bestellung = b.id and b.id_marktplatz = @p0
                         and p.id_artikel = @p1 and p.artikel_marke = 'Porzellan AG' and p.artikel_nummer = 'T-1' and p.artikel_import_id = '4711'
