@@ -96,6 +96,17 @@ namespace ShopifyConnector.Tests
         }
 
         [Fact]
+        public void NichtBestaetigteLizenzWirdEntfernt()
+        {
+            Sql("insert into y42.lizenzen (programm, nummer, anz_benutzer, lic) values ('ShopifyConnector', 'TEST01S', 1, 'unlesbar')");
+
+            Lizenz.AktualisiereLizenzDatenVomServer("ShopifyConnector");
+
+            Assert.Equal(0, Anzahl("select count(*) from y42.lizenzen where programm = 'ShopifyConnector'"));
+            Assert.True(Lizenz.HoleLizenzDatenVomServer("TEST01S").ServerProblem);
+        }
+
+        [Fact]
         public void BildSkalierenUndSpeichern()
         {
             using (var bild = new Bitmap(400, 200))
