@@ -19,11 +19,12 @@ namespace brideTor
 
         /// <summary>
         /// Runs once, on first use of any static member. Id must be set first because the admin
-        /// check and the name lookup both query by it. Failures are logged instead of thrown, and
-        /// the timer is still started.
+        /// check and the name lookup both query by it. Failures are logged instead of thrown, Name
+        /// keeps the login name, and the timer is still started.
         /// </summary>
         static AktBenutzer()
         {
+            Name = BenutzerName;
             try
             {
                  Id = ErmittleBenutzerId();
@@ -47,7 +48,6 @@ namespace brideTor
                     
                 }
                 
-                Name = BenutzerName;
                 if (Vorname != "" || Nachname != "")
                 {
                     Name = (Vorname + " " + Nachname);

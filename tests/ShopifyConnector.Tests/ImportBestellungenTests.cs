@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Threading;
 using System.Windows.Threading;
 using brideTor;
@@ -14,7 +15,7 @@ namespace ShopifyConnector.Tests
     {
         private static object Adresse(string stadt) => new { first_name = "Erika", last_name = "Mustermann", address1 = "Hauptstr. 1", zip = "10115", city = stadt, country = "Germany", country_code = "DE" };
 
-        private static object Bestellung(long id, int nummer, string stadtLieferung, object kunde, params object[] positionen) => new
+        private static object Bestellung(long id, int nummer, string stadtLieferung, object kunde, bool bezahlt, params object[] positionen) => new
         {
             id,
             name = "#" + nummer,
@@ -29,7 +30,7 @@ namespace ShopifyConnector.Tests
             billing_address = Adresse("Berlin"),
             shipping_address = Adresse(stadtLieferung),
             line_items = positionen,
-            transactions = new[] { new { id = id + 1, message = "Zahlung erhalten", kind = "sale" } }
+            transactions = bezahlt ? new[] { new { id = id + 1, message = "Zahlung erhalten", kind = "sale" } } : new object[0]
         };
 
         [Fact]
@@ -44,9 +45,10 @@ namespace ShopifyConnector.Tests
             var tassen = new { name = "Tasse", product_id = 9001, quantity = 2, price = "19.90" };
             var tasse = new { name = "Tasse", product_id = 9001, quantity = 1, price = "19.90" };
             var teller = new { name = "Teller", product_id = 9002, quantity = 1, price = "9.50" };
-            using (var shop = new ShopStandIn(new[] { Bestellung(4500000001, 1001, "Berlin", new { id = 777, email = "erika@example.de" }, tassen),
+            using (var shop = new ShopStandIn(new[] { Bestellung(4500000001, 1001, "Berlin", new { id = 777, email = "erika@example.de" }, true, tassen),
                 // Shopify may send an empty array where an object is expected: it reads as no customer.
-                Bestellung(4500000002, 1002, "Hamburg", new object[0], tasse, teller) }))
+                // A pending manual payment has no transaction yet.
+                Bestellung(4500000002, 1002, "Hamburg", new object[0], false, tasse, teller) }))
             {
                 Settings.ShopURL = shop.Url;
                 Settings.ClientId = ShopStandIn.ClientId;
@@ -69,7 +71,7 @@ namespace ShopifyConnector.Tests
                         and marktplatz_id_kunde = '777' and id_lieferadresse is null", mp.Id, "SW" + mp.Id + "-1001"));
                     Assert.Equal("Hamburg", Wert("select a.stadt from std.bestellungen b, std.adressen a where a.id = b.id_lieferadresse and b.marktplatz_bestellnummer = '#1002'"));
                     Assert.Equal("Berlin", Wert("select a.stadt from std.bestellungen b, std.adressen a where a.id = b.id_rechnungsadresse and b.marktplatz_bestellnummer = '#1002'"));
-                    Assert.Equal(1, Anzahl("select count(*) from std.bestellungen where marktplatz_bestellnummer = '#1002' and marktplatz_id_kunde is null"));
+                    Assert.Equal(1, Anzahl("select count(*) from std.bestellungen where marktplatz_bestellnummer = '#1002' and marktplatz_id_kunde is null and zahlung_text is null"));
 
                     string positionen = @"select count(*) from std.bestellpositionen p, std.bestellungen b where p.id_bestellung = b.id and b.id_marktplatz = @p0
                         and p.id_artikel = @p1 and p.artikel_marke = 'Porzellan AG' and p.artikel_nummer = 'T-1' and p.artikel_import_id = '4711'
@@ -82,10 +84,37 @@ namespace ShopifyConnector.Tests
                     Assert.Equal(nachrichten + 1, Anzahl("select count(*) from y42.nachrichten"));
                     Assert.Equal(1, Anzahl("select count(*) from y42.nachrichten where id_empfaenger = @p0 and wichtig and absender = 'Connector für Shopify' and text like '%9002 Teller%'", AktBenutzer.Id));
 
-                    WarteAufLauf(ersterLauf);
+                    string lauf = WarteAufLauf(ersterLauf);
                     Assert.Equal(2, Anzahl(bestellungen, mp.Id));
                     Assert.Equal(2, Anzahl("select count(*) from std.bestellpositionen p, std.bestellungen b where p.id_bestellung = b.id and b.id_marktplatz = @p0", mp.Id));
                     Assert.Equal(nachrichten + 1, Anzahl("select count(*) from y42.nachrichten"));
+
+                    // A message that cannot be sent at the end of a run does not stop the next runs.
+                    string loesche1002 = "delete from std.bestellungen where marktplatz_bestellnummer = '#1002'";
+                    Sql("alter table y42.nachrichten rename to nachrichten_weg");
+                    try
+                    {
+                        Sql(loesche1002);
+                        lauf = WarteAufLauf(lauf);
+                        Sql(loesche1002);
+                        lauf = WarteAufLauf(lauf);
+                        Assert.Equal(2, Anzahl(bestellungen, mp.Id));
+                    }
+                    finally
+                    {
+                        Sql("alter table y42.nachrichten_weg rename to nachrichten");
+                    }
+
+                    // The first run with no stored time also runs under a month-first culture.
+                    var umstellen = Dispatcher.FromThread(thread).BeginInvoke(DispatcherPriority.Normal, new Action(() => CultureInfo.CurrentCulture = new CultureInfo("en-US")));
+                    while (umstellen.Status != DispatcherOperationStatus.Completed) Thread.Sleep(10);
+                    lock (Semaphore.WorkerImportBestellungen)
+                    {
+                        Option.LoescheOption("ShopifyConnector.ImportBestellungen.LetzterImport");
+                        Sql(loesche1002);
+                    }
+                    WarteAufLauf(null);
+                    Assert.Equal(2, Anzahl(bestellungen, mp.Id));
                 }
                 finally
                 {

@@ -94,14 +94,17 @@ namespace ShopifyConnector.Worker
 						// this run is skipped. Example: with TimerImportBestellungen = 60 and a
 						// last import at 10:00:00, every 5-second tick before 10:01:00 returns
 						// here.
-						if (DateTime.Parse(Option.LeseOption(Settings.ModulKennungOptionen + ".ImportBestellungen.LetzterImport", "31-12-1970 00:00:00")).AddSeconds(Settings.TimerImportBestellungen) > DateTime.UtcNow)
+						if (DateTime.Parse(Option.LeseOption(Settings.ModulKennungOptionen + ".ImportBestellungen.LetzterImport", "1970-12-31 00:00:00")).AddSeconds(Settings.TimerImportBestellungen) > DateTime.UtcNow)
 						{ return; }
 						// The timestamp is written before importing, so a failed or slow run still
 						// counts and the next run waits the full interval.
 						Option.SchreibeOption($"{Settings.ModulKennungOptionen}.ImportBestellungen.LetzterImport", DateTime.UtcNow.ToString());
 					}
-					catch
-					{ return; }
+					catch (Exception ex)
+					{
+						SimpleLog.Error("Bestellungen: LetzterImport " + ex.Message);
+						return;
+					}
 
 					SimpleLog.Info("Import Bestellungen: Worker_DoWorkAsync - anfang");
 					
@@ -163,7 +166,7 @@ namespace ShopifyConnector.Worker
 								{
 									SimpleLog.Info($"Import Bestellungen: Erhalte Transaktionsdaten für Bestellung {order.name}");
 									// 1. Zahlung holen
-									TransactionAttributes transaction_data = apiClientMain.OrderResource.GetTransactionsByOrderId(order.id).transactions[0];
+									TransactionAttributes transaction_data = apiClientMain.OrderResource.GetTransactionsByOrderId(order.id).transactions.FirstOrDefault();
 									SimpleLog.Info($"Import Bestellungen: Erstelle Header für Bestellung {order.name}");
 									// 2. Hauptdaten erstellen
 									Bestellung myBestellung = new Bestellung()
@@ -180,10 +183,10 @@ namespace ShopifyConnector.Worker
 										MarktplatzBestellnummer = order.name,
 										Yanis42Bestellnummer = "SW" + marktplatz.Id.ToString() + "-" + order.order_number.ToString(),
 										Waehrung = order.currency,
-										ZahlungKennung = order.payment_gateway_names[0] ?? order.payment_gateway_names[0],
-										ZahlungText = transaction_data.message,
+										ZahlungKennung = order.payment_gateway_names.FirstOrDefault(),
+										ZahlungText = transaction_data?.message,
 										ZahlungZusatz = null,
-										ZahlungTransaktionskennung = transaction_data.id,
+										ZahlungTransaktionskennung = transaction_data?.id,
 										Kommentar = null,
 										Portokosten = Convert.ToDecimal(order.total_shipping_price_set.shop_money.amount),
 										Versandart = ""
@@ -345,8 +348,8 @@ namespace ShopifyConnector.Worker
 								}
 								catch (Exception ex)
 								{
-									Log(ex.Message);
 									transaction.Rollback();
+									Log(ex.Message);
 								}
 							}
 						}
@@ -360,15 +363,16 @@ namespace ShopifyConnector.Worker
 					finally
 					{
 						SimpleLog.Info("Import Bestellungen: Schließe Bestellungs-Import ab");
-						// The log is sent before the connections close, even after an early return
-						// or an exception.
-						SendeLogWennNotwendig();
 
 						//
 						// XX. DB-Verbindung wieder schliessen
 						//
 						connectionMain.Close();
 						connectionTools.Close();
+
+						// The log is sent after the connections close, even after an early return
+						// or an exception, so a failed send leaves no connection open.
+						SendeLogWennNotwendig();
 					}
 				}
 				catch (Exception ex)

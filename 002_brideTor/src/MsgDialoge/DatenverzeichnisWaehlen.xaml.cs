@@ -124,12 +124,11 @@ namespace brideTor.MsgDialoge
         private void Window_Closing(Object sender, CancelEventArgs e)
             {
             //Frage wenn es nicht schon entschieden ist
-            if (this.formSchliessen && this.warne)
-                if (MessageBox.Show("Soll die Auswahl des Datenverzeichnisses wirklich beendet werden?\n\nOhne eine Verbindung zu einem Datenverzeichnis ist das Kontrollzentrum nicht lauffähig und wird deshalb beendet.",
+            if (this.warne)
+                this.formSchliessen = MessageBox.Show("Soll die Auswahl des Datenverzeichnisses wirklich beendet werden?\n\nOhne eine Verbindung zu einem Datenverzeichnis ist das Kontrollzentrum nicht lauffähig und wird deshalb beendet.",
                     "Kontrollzentrum beenden",
                     System.Windows.MessageBoxButton.YesNo,
-                    System.Windows.MessageBoxImage.Warning) == MessageBoxResult.No)
-                    this.formSchliessen = false;
+                    System.Windows.MessageBoxImage.Warning) != MessageBoxResult.No;
 
             //Fensterschließen verhindern wenn nein
             e.Cancel = !this.formSchliessen;

@@ -59,8 +59,9 @@ namespace brideTor.MsgDialoge
             // its last ping.
             dispatcherTimer.Interval = new TimeSpan(0, 0, 2);
             dispatcherTimer.Start();
+            this.Closed += (sender, e) => dispatcherTimer.Stop();
             //gleich beim ersten anzeigen mal was machen
-            this.ZeigeComputer();
+            this.Loaded += (sender, e) => this.ZeigeComputer();
             }
 
 

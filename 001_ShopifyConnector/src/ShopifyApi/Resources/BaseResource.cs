@@ -264,7 +264,7 @@ namespace ShopifyConnector.ShopifyApi.Resources
                     var errors = ConvertResponseStringToObject<Error>(response.Content);
                     // Only this one throttling reply, an errors string containing both phrases, is
                     // retried. Any other reply, error or not, leaves the loop on the first pass.
-                    if (errors.errors != null && errors.errors.GetType() == typeof(string) && ((string)errors.errors).Contains("Exceeded") && ((string)errors.errors).Contains("calls per second for api client"))
+                    if (errors?.errors != null && errors.errors.GetType() == typeof(string) && ((string)errors.errors).Contains("Exceeded") && ((string)errors.errors).Contains("calls per second for api client"))
                     {
                         // The pause is random between 200 + retryCount * 10 and 1500 ms, upper
                         // bound excluded. On pass 1 that is 210 to 1499 ms, on pass 50 it is 700
@@ -275,7 +275,7 @@ namespace ShopifyConnector.ShopifyApi.Resources
                     else
                     {
                         // try to determine situations where specific error information are available
-                        if (errors.errors != null && errors.errors.GetType() == typeof(object))
+                        if (errors?.errors != null && errors.errors.GetType() == typeof(object))
                         {
                             ErrorObject errorObject = JsonConvert.DeserializeObject<ErrorObject>(response.Content);
                             if (errorObject.errors != null)
