@@ -349,7 +349,9 @@ namespace ShopifyConnector.Worker
 								catch (Exception ex)
 								{
 									transaction.Rollback();
-									Log(ex.Message);
+									// A failed send inside Log is already in SimpleLog and its text stays
+									// in LogMsg, so the remaining orders are still imported in this run.
+									try { Log(ex.Message); } catch (Exception) { }
 								}
 							}
 						}
