@@ -1,6 +1,6 @@
 // Stand-in for the Dapper.SimpleCRUD package, which no registry here serves. It holds only the
 // members this project calls and writes PostgreSQL SQL for them: tables and columns come from the
-// attributes in 002_brideTor/src/Dapper/Attributes.cs, read by their type names, and the SQL with
+// attributes in brideTor/src/Dapper/Attributes.cs, read by their type names, and the SQL with
 // its parameters is handed on to Dapper.
 using System;
 using System.Collections.Generic;
