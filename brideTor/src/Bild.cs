@@ -38,19 +38,17 @@ namespace brideTor
         {
             // The file extension's MIME type picks the encoder, so the name decides the format. An
             // extension with no matching encoder returns false.
-            ImageCodecInfo jpegCodecInfo = GetEncoder(MimeMapping.GetMimeMapping(dateiname));
+            ImageCodecInfo codecInfo = GetEncoder(MimeMapping.GetMimeMapping(dateiname));
 
-            if (jpegCodecInfo == null) return false;
+            if (codecInfo == null) return false;
 
-            Encoder qualParamEncoder = Encoder.Quality;
             using (EncoderParameters encoderParameters = new EncoderParameters(1))
             {
-                EncoderParameter encoderParameter = new EncoderParameter(qualParamEncoder, qualitaet);
-                encoderParameters.Param[0] = encoderParameter;
+                encoderParameters.Param[0] = new EncoderParameter(Encoder.Quality, qualitaet);
                 // Save errors come back as false rather than as exceptions.
                 try
                 {
-                    bild.Save(dateiname, jpegCodecInfo, encoderParameters);
+                    bild.Save(dateiname, codecInfo, encoderParameters);
                     return true;
                 }
                 catch

@@ -117,7 +117,7 @@ namespace brideTor
                             while (reader.Read())
                             {
                                 // After an error mid-read, the ids read so far are still returned.
-                                ids.Add(System.Convert.ToInt32(reader["id"].ToString()));
+                                ids.Add(System.Convert.ToInt32(reader["id"]));
                             }
                         }
                     }

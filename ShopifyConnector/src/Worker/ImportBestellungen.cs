@@ -289,10 +289,9 @@ namespace ShopifyConnector.Worker
 										}
 										// 5.2 zugehörige yanis42-Artikel-ID aus der Matching-Tabelle finden (Daher auch der wichtige Matching-Vorgang beim Import der Artikel)
 
-										string Typ = "artikel";
 										// Matching uses product_id with type "artikel", so all
 										// variants of a product map to the same article.
-										MarktplatzMatching matching = connectionTools.GetList<MarktplatzMatching>(@"where (id_marktplatz = @id_marktplatz) and (yanis42_typ = @y42_typ) and (marktplatz_id = @ida)", new { id_marktplatz = marktplatz.Id, ida = productid, y42_typ = Typ }).FirstOrDefault();
+										MarktplatzMatching matching = connectionTools.GetList<MarktplatzMatching>(@"where (id_marktplatz = @id_marktplatz) and (yanis42_typ = @y42_typ) and (marktplatz_id = @ida)", new { id_marktplatz = marktplatz.Id, ida = productid, y42_typ = "artikel" }).FirstOrDefault();
 
 										if (matching == null)
 										{
@@ -340,7 +339,7 @@ namespace ShopifyConnector.Worker
 									}
 
 
-									SimpleLog.Info($"Import Bestellungen: Schreibe Bestellung {order.number.ToString()} in DB");
+									SimpleLog.Info($"Import Bestellungen: Schreibe Bestellung {order.number} in DB");
 									// The commit happens only after all line items are inserted,
 									// so an order never appears without its lines because of a
 									// failure partway through.
